@@ -82,6 +82,33 @@ namespace Quarerio.Public.Tests {
         }
 
         [Fact]
+        public void Insert_puts_bytes_at_an_index_and_moves_the_rest_behind() {
+            ByteString text = new ByteString("ad");
+            text.Insert("xbcx", 1, 1, 2);
+            Assert.Equal("abcd", text.ToString());
+
+            text.Insert(Bytes("xef"), 4, 1, 2);
+            Assert.Equal("abcdef", text.ToString());
+
+            text.Insert(Bytes("xyz"), 0, 1, 10);
+            text.Insert("12", 0, 1, 10);
+            Assert.Equal("2yzabcdef", text.ToString());
+
+            text.Insert((byte) '-', 3, 99, 3);
+            Assert.Equal("2yz---abcdef", text.ToString());
+        }
+
+        [Fact]
+        public void Insert_outside_the_string_throws_and_changes_nothing() {
+            ByteString text = new ByteString("ab");
+
+            Assert.Equal("invalid index", Assert.Throws<Exception>(() => text.Insert(Bytes("x"), 3, 0, 1)).Message);
+            Assert.Throws<Exception>(() => text.Insert("x", -1, 0, 1));
+            Assert.Throws<Exception>(() => text.Insert((byte) 'x', 3, 0, 1));
+            Assert.Equal("ab", text.ToString());
+        }
+
+        [Fact]
         public void Read_and_search() {
             ByteString text = new ByteString("hello world");
 
@@ -169,6 +196,10 @@ namespace Quarerio.Public.Tests {
             text.SetBitValue(9, 1);
             text.SetBitValue(3, 5);
             Assert.Equal(new byte[] { 0x09, 0x82 }, text.ToArray());
+
+            text.SetBitValue(15, 0);
+            text.SetBitValue(2, 0);
+            Assert.Equal(new byte[] { 0x09, 0x02 }, text.ToArray());
         }
     }
 }

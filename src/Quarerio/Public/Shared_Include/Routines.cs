@@ -386,13 +386,60 @@ namespace Quarerio.Public.Routines {
             return retvalue;
         }
 
+        /// <summary>
+        /// Make room for count bytes at startindex, moving the bytes from startindex on behind it
+        /// </summary>
+        /// <param name="startindex">Position of the room in array</param>
+        /// <param name="count">Count of bytes to make room for</param>
+        private void Open_Array(int startindex, int count) {
+            if ((startindex < 0) || (startindex > FLength))
+                throw new Exception("invalid index");
+
+            Recreate_Array((uint) (FLength + count));
+            for (int i = (int) FLength - 1; i >= startindex; i--)
+                FArray[i + count] = FArray[i];
+            FLength += (uint) count;
+        }
+
+        /// <summary>
+        /// Insert part of array of bytes to array
+        /// </summary>
+        /// <param name="aArray">Source array</param>
+        /// <param name="startindex1">Position in array to insert at</param>
+        /// <param name="startindex2">Start position in aArray</param>
+        /// <param name="count">Count of bytes from aArray</param>
         public void Insert(byte[] aArray, int startindex1, int startindex2, int count) {
+            count = Math.Max(0, Math.Min(count, aArray.Length - startindex2));
+            Open_Array(startindex1, count);
+            for (int i = 0; i < count; i++)
+                FArray[startindex1 + i] = aArray[startindex2 + i];
         }
 
+        /// <summary>
+        /// Insert part of string to array
+        /// </summary>
+        /// <param name="aString">Source string</param>
+        /// <param name="startindex1">Position in array to insert at</param>
+        /// <param name="startindex2">Start position in aString</param>
+        /// <param name="count">Count of bytes from aString</param>
         public void Insert(string aString, int startindex1, int startindex2, int count) {
+            count = Math.Max(0, Math.Min(count, aString.Length - startindex2));
+            Open_Array(startindex1, count);
+            for (int i = 0; i < count; i++)
+                FArray[startindex1 + i] = (byte) aString[startindex2 + i];
         }
 
+        /// <summary>
+        /// Insert byte to array count times
+        /// </summary>
+        /// <param name="aByte">Source byte</param>
+        /// <param name="startindex1">Position in array to insert at</param>
+        /// <param name="startindex2">Not used: a byte has no position to start from</param>
+        /// <param name="count">Count of bytes to insert</param>
         public void Insert(byte aByte, int startindex1, int startindex2, int count) {
+            Open_Array(startindex1, count);
+            for (int i = 0; i < count; i++)
+                FArray[startindex1 + i] = aByte;
         }
 
         /// <summary>
@@ -521,6 +568,9 @@ namespace Quarerio.Public.Routines {
 
             if (Bit > 0) {
                 this.FArray[byte_number] = (byte) (this.FArray[byte_number] | (1 << (int) (Bit_Number % 8)));
+            }
+            else {
+                this.FArray[byte_number] = (byte) (this.FArray[byte_number] & ~(1 << (int) (Bit_Number % 8)));
             }
         }
 
