@@ -9,7 +9,7 @@ namespace Quarerio.Public.Tests {
     /// Jobs 1, 2 and 3: ByteString edit, read and search, bits
     /// </summary>
     public class ByteStringTests {
-        private static byte[] Bytes(string aString) {
+        internal static byte[] Bytes(string aString) {
             return Encoding.ASCII.GetBytes(aString);
         }
 

@@ -1,8 +1,8 @@
 using System;
 using System.IO;
-using System.Text;
 using Quarerio.Public.Exceptions;
 using Xunit;
+using static Quarerio.Public.Tests.ByteStringTests;
 
 namespace Quarerio.Public.Tests {
     /// <summary>
@@ -31,10 +31,6 @@ namespace Quarerio.Public.Tests {
     /// Jobs 5 and 6: PrvFileStream reads and writes a file, file attributes
     /// </summary>
     public class PrvFileStreamTests : FileTests {
-        private static byte[] Bytes(string aString) {
-            return Encoding.ASCII.GetBytes(aString);
-        }
-
         [Fact]
         public void Write_then_read_a_file() {
             string path = FilePath("data.bin");
