@@ -39,6 +39,14 @@ namespace Quarerio.Public.Tests {
         }
 
         [Fact]
+        public void String_constructor_takes_every_encoded_byte() {
+            ByteString text = new ByteString("привет");
+
+            Assert.Equal(Encoding.Default.GetBytes("привет"), text.ToArray());
+            Assert.Equal("привет", text.ToString());
+        }
+
+        [Fact]
         public void Remove_shifts_the_rest_cuts_past_the_end_and_checks_the_start() {
             ByteString text = new ByteString("abcdef");
             text.Remove(1, 2);

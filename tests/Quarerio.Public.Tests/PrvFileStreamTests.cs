@@ -145,6 +145,7 @@ namespace Quarerio.Public.Tests {
             Assert.Equal(ExceptionClass.FileIO, error.Exception_class);
             Assert.Equal(5001, error.ErrorCode);
             Assert.Equal(ExceptMessWinAPI.FailedCreateFile + ": (0x2) No such file or directory", error.Message);
+            Assert.Equal(2, error.GetType().GetField("Win32Error").GetValue(error));
         }
 
         [Fact]

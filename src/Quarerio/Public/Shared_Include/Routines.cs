@@ -43,10 +43,9 @@ namespace Quarerio.Public.Routines {
         /// </summary>
         /// <param name="aString">Source</param>
         public ByteString(string aString) {
-            FCapacity = (uint) aString.Length;
+            FCapacity = (uint) Encoding.Default.GetByteCount(aString);
             Create_Array();
-            Encoding.Default.GetBytes(aString, 0, aString.Length, FArray, 0);
-            FLength = (uint) aString.Length;
+            FLength = (uint) Encoding.Default.GetBytes(aString, 0, aString.Length, FArray, 0);
         }
 
         /// <summary>

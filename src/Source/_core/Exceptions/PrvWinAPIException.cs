@@ -15,7 +15,7 @@ namespace Quarerio.Public
         /// <summary>
         /// Ошибка WIN API, с помощью которой инициируется исключение.
         /// </summary>
-        public int Win32Error;
+        public int Win32Error = Marshal.GetLastWin32Error();
 
         #region API
         
@@ -88,7 +88,6 @@ namespace Quarerio.Public
 		public PrvWinAPIException(string message, ExceptCodeWinAPI code)
             : base(message + ": " + GetErrorMessage(), ExceptionClass.FileIO, (int)code)
 		{
-			Win32Error = Marshal.GetLastWin32Error();
 		}
 
         /// <summary> Получает строковое описание последней ошибки WIN API. </summary>
