@@ -395,12 +395,12 @@ namespace Quarerio.Public
 
             _hFile = (IntPtr)CreateFile(fileName, access, share, 0, mode, FileFlagsEx.WriteThrough, 0);
             // если не удалось создать(открыть) файл - генерируем исключение
-			if ((int)(IntPtr)_hFile == _invalidHandle)
+			if ((int)_hFile == _invalidHandle)
 				throw new PrvWinAPIException(ExceptMessWinAPI.FailedCreateFile, ExceptCodeWinAPI.FailedCreateFile);
 
             // получаем размер файла
             int lpFileSizeHigh = 0;
-            this.LengthInner = (Int64)GetFileSize(_hFile, ref lpFileSizeHigh);
+            this.LengthInner = GetFileSize(_hFile, ref lpFileSizeHigh);
             // если не удалось получить размер файла - генерируем исключение
 			if (this.LengthInner == -1)
 				throw new PrvWinAPIException(ExceptMessWinAPI.FailedGetFileSize, ExceptCodeWinAPI.FailedGetFileSize);
@@ -1026,7 +1026,7 @@ namespace Quarerio.Public
         /// <param name="hPtr"></param>
         private bool CheckHandle(IntPtr hPtr, bool throwException)
         {
-            if ((IntPtr)hPtr == IntPtr.Zero || (IntPtr)hPtr == (IntPtr)_invalidHandle)
+            if (hPtr == IntPtr.Zero || hPtr == (IntPtr)_invalidHandle)
             {
                 if (throwException)
                     throw new PrvWinAPIException(ExceptMessWinAPI.IncorrectHandle, ExceptCodeWinAPI.IncorrectHandle);
