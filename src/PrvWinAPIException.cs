@@ -112,14 +112,14 @@ namespace Quarerio.Public
         /// Получает строковое значение по указанному адресу памяти (блока памяти, размещенного для строкового значения).
         /// </summary>
         /// <param name="ptr">Указатель на строку в памяти.</param>
-        /// <param name="whereNull">Смещение от начала блока памяти.</param>
+        /// <param name="offset">Смещение от начала блока памяти.</param>
         /// <param name="count">Длина строки.</param>
         /// <returns>Строковое значение по указанному адресу памяти.</returns>
-		private static string PtrToStringUni(IntPtr ptr, int whereNull, int count)
+		private static string PtrToStringUni(IntPtr ptr, int offset, int count)
         {
             int bytes = count * Marshal.SystemDefaultCharSize;
             byte[] data = new byte[bytes];
-            Marshal.Copy(new IntPtr(ptr.ToInt64() + whereNull), data, 0, bytes);
+            Marshal.Copy(new IntPtr(ptr.ToInt64() + offset), data, 0, bytes);
 
             string s = Encoding.Unicode.GetString(data, 0, bytes);
             int index = s.IndexOf('\x0000');
@@ -152,8 +152,7 @@ namespace Quarerio.Public
         /// <returns>true, если указатель не атом; false, если указатель - атом.</returns>
         private static bool IsNotWin32Atom(IntPtr ptr)
         {
-            long num = (long) ptr;
-            return (((long) 0) != (num & -65536L));
+            return ((long) ptr & _hiWordMask) != 0;
         }
 
         /// <summary>
