@@ -273,9 +273,10 @@ namespace Quarerio.Public.Routines {
         /// </summary>
         /// <param name="aByteString">Source byte string</param>
         public void Add(ByteString aByteString) {
-            Recreate_Array(FLength + aByteString.Length);
+            uint SourceLength = aByteString.Length;
+            Recreate_Array(FLength + SourceLength);
             uint CurrentLength = FLength;
-            for (int i = 0; i < aByteString.Length; i++) {
+            for (int i = 0; i < SourceLength; i++) {
                 FArray[CurrentLength + i] = aByteString.FArray[i];
                 FLength += 1;
             }
@@ -307,8 +308,9 @@ namespace Quarerio.Public.Routines {
         public void Add(ByteString aByteString, int startindex, int count) {
             Recreate_Array((uint) (FLength + count));
             uint CurrentLength = FLength;
+            uint SourceLength = aByteString.Length;
             for (int i = 0; i < count; i++) {
-                if (startindex + i >= aByteString.Length)
+                if (startindex + i >= SourceLength)
                     break;
                 FArray[CurrentLength + i] = aByteString[startindex + i];
                 FLength += 1;

@@ -28,6 +28,15 @@ namespace Quarerio.Public.Tests {
         }
 
         [Fact]
+        public void Add_of_itself_appends_what_it_held_before() {
+            ByteString text = new ByteString("abc");
+            text.Add(text);
+            Assert.Equal("abcabc", text.ToString());
+            text.Add(text, 4, 5);
+            Assert.Equal("abcabcbc", text.ToString());
+        }
+
+        [Fact]
         public void Copy_constructor_copies_by_value() {
             ByteString source = new ByteString("abc");
             ByteString copy = new ByteString(source);
