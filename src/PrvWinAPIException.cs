@@ -96,7 +96,7 @@ namespace Quarerio.Public
 		{
 			int errorCode = Marshal.GetLastWin32Error();
 			IntPtr ptr;
-			int chars = FormatMessage(FormatMessageFlags.AllocateBuffer | FormatMessageFlags.FromSystem, 0, errorCode, 0, out ptr, 0, null);
+			int chars = FormatMessage(FormatMessageFlags.AllocateBuffer | FormatMessageFlags.FromSystem | FormatMessageFlags.IgnoreInserts, 0, errorCode, 0, out ptr, 0, null);
 			if (chars == 0)
 				return string.Format("Error {0} (0x{0:X})", errorCode);
 			else
