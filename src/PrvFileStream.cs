@@ -342,6 +342,7 @@ namespace Quarerio.Public
 
         private IntPtr _hFile = IntPtr.Zero; // Файловый дескриптор.
         private string _fileName = String.Empty; // Имя файла.
+        private FileAccessEx _access; // Режим доступа к открытому файлу.
 
         /// <summary> Конструктор. </summary>
         public PrvFileStream()
@@ -400,12 +401,19 @@ namespace Quarerio.Public
 
             // получаем размер файла
             int lpFileSizeHigh = 0;
-            this.LengthInner = GetFileSize(_hFile, ref lpFileSizeHigh);
-            // если не удалось получить размер файла - генерируем исключение
-			if (this.LengthInner == -1)
-				throw new PrvWinAPIException(ExceptMessWinAPI.FailedGetFileSize, ExceptCodeWinAPI.FailedGetFileSize);
+            int fileSizeLow = GetFileSize(_hFile, ref lpFileSizeHigh);
+            // если не удалось получить размер файла - закрываем файл и генерируем исключение
+			if (fileSizeLow == -1 && Marshal.GetLastWin32Error() != 0)
+			{
+				PrvWinAPIException exception = new PrvWinAPIException(ExceptMessWinAPI.FailedGetFileSize, ExceptCodeWinAPI.FailedGetFileSize);
+				CloseHandle(_hFile);
+				_hFile = IntPtr.Zero;
+				throw exception;
+			}
+            this.LengthInner = ((long)lpFileSizeHigh << 32) | (uint)fileSizeLow;
 
             _fileName = fileName;
+            _access = access;
             this.PositionInner = 0;
         }
 
@@ -436,7 +444,7 @@ namespace Quarerio.Public
         {
             get
             {
-                return true;
+                return IsOpen && (_access & FileAccessEx.Read) != 0;
             }
         }
 
@@ -445,7 +453,7 @@ namespace Quarerio.Public
         {
             get
             {
-                return true;
+                return IsOpen;
             }
         }
 
@@ -454,7 +462,7 @@ namespace Quarerio.Public
         {
             get
             {
-                return true;
+                return IsOpen && (_access & FileAccessEx.Write) != 0;
             }
         }
 
@@ -490,7 +498,7 @@ namespace Quarerio.Public
             {
                 CheckHandle(_hFile);
                 int newPosition = SetFilePointer(_hFile, value, SeekOrigin.Begin);
-                if (newPosition == -1)
+                if (newPosition == -1 && Marshal.GetLastWin32Error() != 0)
                     throw new PrvWinAPIException(ExceptMessWinAPI.FailedSetFilePointer, ExceptCodeWinAPI.FailedSetFilePointer);
                 this.PositionInner = value;
             }
@@ -515,7 +523,7 @@ namespace Quarerio.Public
         {
             CheckHandle(_hFile);
             int newPosition = SetFilePointer(_hFile, offset, origin);
-            if (newPosition == -1)
+            if (newPosition == -1 && Marshal.GetLastWin32Error() != 0)
                 throw new PrvWinAPIException(ExceptMessWinAPI.FailedSetFilePointer, ExceptCodeWinAPI.FailedSetFilePointer);
 
             if (origin == SeekOrigin.Begin)
@@ -908,15 +916,16 @@ namespace Quarerio.Public
         /// <param name="lDistanceToMove">Количество байтов перемещения.</param>
         /// <param name="dwMoveMethod">Указывает, откуда начинается перемещение.</param>
         /// <returns></returns>
-        private int SetFilePointer(IntPtr hFile, Int64 lDistanceToMove, SeekOrigin dwMoveMethod)
+        private unsafe int SetFilePointer(IntPtr hFile, Int64 lDistanceToMove, SeekOrigin dwMoveMethod)
         {
+            int distanceHigh = (int)(lDistanceToMove >> 32);
             if (Environment.OSVersion.Platform == PlatformID.WinCE)
             {
-                return SetFilePointerCE(hFile, (int)lDistanceToMove, IntPtr.Zero, (uint)dwMoveMethod);
+                return SetFilePointerCE(hFile, (int)lDistanceToMove, (IntPtr)(&distanceHigh), (uint)dwMoveMethod);
             }
             else
             {
-                return SetFilePointerWIN(hFile, (int)lDistanceToMove, IntPtr.Zero, (uint)dwMoveMethod);
+                return SetFilePointerWIN(hFile, (int)lDistanceToMove, (IntPtr)(&distanceHigh), (uint)dwMoveMethod);
             }
         }
 

@@ -35,6 +35,8 @@ namespace Quarerio.Public.Tests {
         public void Write_then_read_a_file() {
             string path = FilePath("data.bin");
             using (PrvFileStream file = new PrvFileStream(path, FileAccessEx.Write)) {
+                Assert.False(file.CanRead);
+                Assert.True(file.CanWrite);
                 file.Write(Bytes("xhello"), 1, 5);
                 file.WriteByte((byte) '!');
                 file.Flush();
@@ -46,12 +48,15 @@ namespace Quarerio.Public.Tests {
             PrvFileStream reader = new PrvFileStream(path, FileAccessEx.Read);
             byte[] buffer = new byte[8];
             Assert.True(reader.IsOpen);
+            Assert.True(reader.CanRead);
+            Assert.False(reader.CanWrite);
             Assert.Equal(path, reader.FileName);
             Assert.Equal(6, reader.Read(buffer, 1, 7));
             Assert.Equal(Bytes("\0hello!\0"), buffer);
             Assert.Equal(-1, reader.ReadByte());
             reader.Close();
             Assert.False(reader.IsOpen);
+            Assert.False(reader.CanRead || reader.CanSeek);
             reader.Close();
         }
 
@@ -83,6 +88,25 @@ namespace Quarerio.Public.Tests {
                 file.Position = 1;
                 Assert.Equal('1', file.ReadByte());
                 Assert.Equal(2, file.Position);
+                Assert.Equal(5004, Assert.ThrowsAny<TMy_Exception>(() => file.Seek(-3, SeekOrigin.Current)).ErrorCode);
+            }
+        }
+
+        [Fact]
+        public void Length_and_Position_past_4_GB() {
+            string path = FilePath("big.bin");
+            long size = (8L << 30) - 1;
+            using (FileStream sparse = File.Create(path))
+                sparse.SetLength(size);
+            using (PrvFileStream file = new PrvFileStream(path, FileAccessEx.All)) {
+                Assert.Equal(size, file.Length);
+                file.Position = (4L << 30) - 1;
+                file.WriteByte((byte) 'x');
+            }
+            using (FileStream back = File.OpenRead(path)) {
+                back.Position = (4L << 30) - 1;
+                Assert.Equal('x', back.ReadByte());
+                Assert.Equal(size, back.Length);
             }
         }
 
